@@ -34,8 +34,8 @@ namespace WMI_Rocker
 
         private void Button1_Click(object sender, EventArgs e)
         {
-            // Only exceptions raised in this process reach the catch, such as a missing directory
-            // or a failed start, not errors inside the commands.
+            // Exceptions reach the catch, such as a missing directory, a failed start or a command
+            // that exits with an error code.
             try
             {
                 // Define the path to the WBEM system directory
@@ -60,7 +60,7 @@ namespace WMI_Rocker
                 Application.DoEvents();
 
                 lblTxt.Text = "Registering EXE files...";
-                ExecuteCommand("cmd.exe", "/c for %i in (*.exe) do RegSvr32 -s %i");
+                ExecuteCommand("cmd.exe", "/c for %i in (*.exe) do %i /RegServer");
                 ProgressBar1.Value += 33;
                 Application.DoEvents();
 
@@ -96,9 +96,14 @@ namespace WMI_Rocker
             };
             process.StartInfo = startInfo;
             process.Start();
-            // Only completion is awaited; the exit code is ignored, so a failing command still
-            // counts as success.
+            // cmd.exe exits with the code of the last command it ran; any code but 0 is a failure.
             process.WaitForExit();
+            int exitCode = process.ExitCode;
+            process.Dispose();
+            if (exitCode != 0)
+            {
+                throw new Exception(fileName + " " + arguments + " exited with code " + exitCode);
+            }
         }
 
         private void LinkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

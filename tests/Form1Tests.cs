@@ -12,6 +12,8 @@ namespace WMI_Rocker.Tests
 
     public class Form1Tests
     {
+        private static readonly string Stubs = FindStubs(AppDomain.CurrentDomain.BaseDirectory);
+
         [Fact]
         public void StartShowsTheVersionedTitleCentredWithThePicturesAndTheIcon()
         {
@@ -49,11 +51,12 @@ namespace WMI_Rocker.Tests
             RunFixWmi(windows =>
             {
                 string wbem = Directory.CreateDirectory(Path.Combine(windows, "System32", "wbem")).FullName;
-                foreach (string name in new[] { "a.dll", "b.dll", "c.exe", "d.mof", "e.mfl", "f.txt" })
+                foreach (string sample in Directory.GetFiles(Path.Combine(Stubs, "Windows", "System32", "wbem")))
                 {
-                    File.WriteAllText(Path.Combine(wbem, name), "");
+                    File.Copy(sample, Path.Combine(wbem, Path.GetFileName(sample)));
                 }
 
+                File.WriteAllText(Path.Combine(wbem, "other.txt"), "");
                 log = Path.Combine(wbem, "stand-ins.log");
             }, (form, caption, message) =>
             {
@@ -62,15 +65,24 @@ namespace WMI_Rocker.Tests
                 Assert.Equal("Process Completed", form.lblTxt.Text);
                 Assert.Equal(100, form.ProgressBar1.Value);
                 Assert.Equal(
-                    new[] { "RegSvr32 -s a.dll", "RegSvr32 -s b.dll", "RegSvr32 -s c.exe", "Mofcomp d.mof", "Mofcomp e.mfl" },
+                    new[] { "RegSvr32 -s sample1.dll", "RegSvr32 -s sample2.dll", "sample.exe /RegServer", "Mofcomp sample.mof", "Mofcomp sample.mfl" },
                     File.ReadAllLines(log));
             });
         }
 
-        [Fact]
-        public void FixWmiWithoutTheWbemFolderShowsTheError()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("no-entry-point.dll")]
+        public void FixWmiShowsTheErrorWithoutTheWbemFolderOrWhenACommandFails(string emptyDll)
         {
-            RunFixWmi(windows => { }, (form, caption, message) =>
+            RunFixWmi(windows =>
+            {
+                if (emptyDll != null)
+                {
+                    // RegSvr32 fails on a DLL without DllRegisterServer, so cmd.exe exits with its code.
+                    File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(windows, "System32", "wbem")).FullName, emptyDll), "");
+                }
+            }, (form, caption, message) =>
             {
                 Assert.Equal("Error", caption);
                 Assert.StartsWith("An error occurred: ", message);
@@ -87,18 +99,12 @@ namespace WMI_Rocker.Tests
             string folder = Directory.GetCurrentDirectory();
             string path = Environment.GetEnvironmentVariable("PATH");
             string windows = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-            string stubs = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(stubs, "stubs")))
-            {
-                stubs = Path.GetDirectoryName(stubs);
-            }
-
             try
             {
                 prepare(windows);
                 // Under Mono the Windows folder is empty, so the code's wbem folder lies below the current one.
                 Directory.SetCurrentDirectory(windows);
-                Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "stubs") + Path.PathSeparator + path);
+                Environment.SetEnvironmentVariable("PATH", Stubs + Path.PathSeparator + path);
                 using (var form = new Form1())
                 using (var timer = new Timer { Interval = 100 })
                 {
@@ -126,6 +132,16 @@ namespace WMI_Rocker.Tests
                 Environment.SetEnvironmentVariable("PATH", path);
                 Directory.Delete(windows, true);
             }
+        }
+
+        private static string FindStubs(string folder)
+        {
+            while (!Directory.Exists(Path.Combine(folder, "stubs")))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+
+            return Path.Combine(folder, "stubs");
         }
     }
 }
